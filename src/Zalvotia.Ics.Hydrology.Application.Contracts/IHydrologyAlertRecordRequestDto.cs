@@ -1,0 +1,6 @@
+namespace Zalvotia.Ics.Hydrology;
+
+public interface IHydrologyAlertRecordRequestDto : IHydrologyRecordRequestDto
+{
+    bool? IsClosed { get; }
+}

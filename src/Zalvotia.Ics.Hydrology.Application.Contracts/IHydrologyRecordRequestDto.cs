@@ -1,0 +1,8 @@
+namespace Zalvotia.Ics.Hydrology;
+
+public interface IHydrologyRecordRequestDto
+{
+    Guid? ClientId { get; }
+    DateTime BeginDate { get; }
+    DateTime EndDate { get; }
+}

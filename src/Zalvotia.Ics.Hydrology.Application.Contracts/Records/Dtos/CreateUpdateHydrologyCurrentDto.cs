@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Hydrology.Records.Dtos;
+
+public class CreateUpdateHydrologyCurrentDto;

@@ -1,0 +1,8 @@
+using Volo.Abp.Domain.Entities;
+
+namespace Zalvotia.Ics.Hydrology.Alerts;
+
+public class HydrologyAlertSetting : Entity<Guid>
+{
+    public double WaterDistanceAlert1 { get; set; }
+}

@@ -1,0 +1,8 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Hydrology.Alerts;
+
+public interface IHydrologyAlertSettingRepository : IRepository<HydrologyAlertSetting, Guid>
+{
+    Task SetCacheAsync(Guid id, HydrologyAlertSetting setting);
+}

@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Hydrology.Localization;
+
+public class HydrologyResource;
