@@ -105,9 +105,13 @@ public class HydrologyTests : IDistributedEventHandler<EntityCreatedEto<Hydrolog
     [Fact]
     public async Task A_user_without_the_permission_is_refused()
     {
-        HydrologyExampleModule.SignIn(_provider, "guest", "Hydrology.HydrologyClient");
-        await Assert.ThrowsAsync<AbpAuthorizationException>(() => AddClientAsync("A"));
-        await Assert.ThrowsAsync<AbpAuthorizationException>(() => Get<IHydrologyAlertSettingAppService>().GetAllListAsync());
+        HydrologyExampleModule.SignIn(_provider, "guest", "Hydrology.HydrologyClient.Update");
+        var (alerts, records) = (Get<IHydrologyAlertRecordAppService>(), Get<IHydrologyRecordAppService>());
+        Func<Task>[] calls = [() => AddClientAsync("A"), () => Get<IHydrologyAlertSettingAppService>().GetAllListAsync(), () => Get<IHydrologyClientAppService>().GetAllListAsync(),
+            () => alerts.UpdateCloseAsync(Guid.NewGuid(), true, ""), () => alerts.GetAllListAsync(), () => alerts.GetReportListAsync(new()),
+            () => records.GetAllListAsync(), () => records.GetReportListAsync(new()), () => records.GetDataReportListAsync(new())];
+        foreach (var call in calls)
+            await Assert.ThrowsAsync<AbpAuthorizationException>(call);
         Assert.Null(await Get<HydrologyMessageNumberAppServiceContributor>().GetInfoAsync());
     }
 
@@ -120,7 +124,7 @@ public class HydrologyTests : IDistributedEventHandler<EntityCreatedEto<Hydrolog
         var open = (await service.GetListAsync(new() { ClientId = clientId, IsClosed = false })).Items;
         var dto = open.Single(x => x.Id == alert.Id);
         Assert.Equal((2, "Gauge A", 8d, 7d), (open.Count, dto.ClientName, dto.MaxWaterLevel, dto.WaterLevelAlert1));
-        Assert.Equal("Gauge A", (await service.GetAsync(alert.Id)).ClientName);
+        Assert.Equivalent(dto, await service.GetAsync(alert.Id));
         Assert.Single(await service.GetReportListAsync(new() { IsClosed = true }));
         Assert.Equal(5, (await service.GetAllListAsync()).Count);
     }
@@ -144,7 +148,8 @@ public class HydrologyTests : IDistributedEventHandler<EntityCreatedEto<Hydrolog
         Assert.Equal([("Gauge A", 6d), ("Gauge A", 7d), (null, 0d)], items.OrderBy(x => x.RecordTime).Select(x => (x.ClientName, x.WaterLevel)));
         Assert.Equal(4, (await service.GetAsync(items.Single(x => x.WaterLevel == 6).Id)).WaterDistance);
         Assert.Equal(3, (await service.GetReportListAsync(new() { ClientId = items[0].ClientId })).Count);
-        Assert.Equal(4, (await service.GetAllListAsync()).Count);
+        await AddRecordAsync(Guid.NewGuid(), Day, 1);
+        Assert.Equal(5, (await service.GetAllListAsync()).Count);
     }
 
     [Fact]

@@ -73,6 +73,8 @@ public class HydrologyAlertRecordAppService :
         if (client != null)
         {
             dto.ClientName = client.Name;
+            dto.MaxWaterLevel = client.WaterLevelCalibration - dto.MaxWaterDistance;
+            dto.WaterLevelAlert1 = client.WaterLevelCalibration - dto.WaterDistanceAlert1;
         }
         
         return dto;
@@ -80,6 +82,7 @@ public class HydrologyAlertRecordAppService :
 
     public virtual async Task<HydrologyAlertRecordDto> UpdateCloseAsync(Guid id, bool isClosed, string closeContent)
     {
+        await CheckPolicyAsync(GetPolicyName);
         var result = 
             await _repository.UpdateCloseAsync(id, isClosed, CurrentUser.Id, CurrentUser.UserName, DateTime.Now, closeContent);
 
@@ -88,6 +91,7 @@ public class HydrologyAlertRecordAppService :
 
     public virtual async Task<List<HydrologyAlertRecordDto>> GetAllListAsync()
     {
+        await CheckGetListPolicyAsync();
         var result =
             await _repository.GetListAsync();
         
@@ -115,6 +119,7 @@ public class HydrologyAlertRecordAppService :
 
     public virtual async Task<List<HydrologyAlertRecordDto>> GetReportListAsync(HydrologyAlertRecordRequestDto input)
     {
+        await CheckGetListPolicyAsync();
         var query = await _repository.GetQueryableAsync();
         query = await GetBaseFilteredQueryAsync(query, input);
         var result = query.ToList();

@@ -31,6 +31,7 @@ namespace Zalvotia.Ics.Hydrology.Clients
 
         public virtual async Task<List<HydrologyClientDto>> GetAllListAsync()
         {
+            await CheckGetListPolicyAsync();
             var list = await _repository.GetListAsync();
             return await MapToGetListOutputDtosAsync(list);
         }

@@ -41,6 +41,7 @@ namespace Zalvotia.Ics.Hydrology.Records
                 if (!string.IsNullOrEmpty(dto.DeviceNo))
                 {
                     var client = clients.FirstOrDefault(x => x.Id == dto.ClientId);
+                    if (client == null) continue;
                     dto.ClientName = client.Name;
                     dto.WaterLevel = client.WaterLevelCalibration - dto.WaterDistance;
                 }
@@ -69,6 +70,7 @@ namespace Zalvotia.Ics.Hydrology.Records
 
         public virtual async Task<List<HydrologyRecordDto>> GetReportListAsync(HydrologyRecordRequestDto input)
         {
+            await CheckGetListPolicyAsync();
             var query = await _repository.GetQueryableAsync();
             query = await GetBaseFilteredQueryAsync(query, input);
 
@@ -81,6 +83,7 @@ namespace Zalvotia.Ics.Hydrology.Records
 
         public virtual async Task<List<HydrologyWaterReportDto>> GetDataReportListAsync(HydrologyRecordRequestDto input)
         {
+            await CheckGetListPolicyAsync();
             var client = await _clientRepository.GetAsync(input.ClientId.Value);
 
             Func<double, double> GetWaterFn;
@@ -146,6 +149,7 @@ namespace Zalvotia.Ics.Hydrology.Records
 
         public virtual async Task<List<HydrologyRecordDto>> GetAllListAsync()
         {
+            await CheckGetListPolicyAsync();
             var entities = await _repository.GetListAsync();
             return await MapToGetListOutputDtosAsync(entities);
         }
