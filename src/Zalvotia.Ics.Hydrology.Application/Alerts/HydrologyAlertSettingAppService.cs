@@ -36,8 +36,8 @@ namespace Zalvotia.Ics.Hydrology.Alerts
         {
             await CheckGetListPolicyAsync();
 
-            var tems = await _repository.GetListAsync();
-            return await MapToGetListOutputDtosAsync(tems);
+            var settings = await _repository.GetListAsync();
+            return await MapToGetListOutputDtosAsync(settings);
         }
     }
 }

@@ -76,9 +76,7 @@ namespace Zalvotia.Ics.Hydrology.Records
 
             var records = query.ToList();
 
-            var dtos = await MapToGetListOutputDtosAsync(records);
-
-            return dtos;
+            return await MapToGetListOutputDtosAsync(records);
         }
 
         public virtual async Task<List<HydrologyWaterReportDto>> GetDataReportListAsync(HydrologyRecordRequestDto input)
@@ -114,16 +112,16 @@ namespace Zalvotia.Ics.Hydrology.Records
 
             var items = new List<HydrologyWaterReportDto>();
 
-            var tempTime = input.BeginDate;
-            while (tempTime <= input.EndDate.AddDays(1))
+            var slotTime = input.BeginDate;
+            while (slotTime <= input.EndDate.AddDays(1))
             {
-                var recordItems = records.Where(x => x.RecordTime >= tempTime && x.RecordTime < tempTime.AddSeconds(diffTime.TotalSeconds));
+                var recordItems = records.Where(x => x.RecordTime >= slotTime && x.RecordTime < slotTime.Add(diffTime));
 
                 if (!recordItems.Any())
                 {
                     items.Add(new HydrologyWaterReportDto
                     {
-                        Time = tempTime,
+                        Time = slotTime,
                         Water = 0,
                         Temp = 0
                     });
@@ -135,13 +133,13 @@ namespace Zalvotia.Ics.Hydrology.Records
 
                     items.Add(new HydrologyWaterReportDto
                     {
-                        Time = tempTime,
+                        Time = slotTime,
                         Water = GetWaterFn(maxDistance),
                         Temp = maxTemp
                     });
                 }
 
-                tempTime = tempTime.AddSeconds(diffTime.TotalSeconds);
+                slotTime = slotTime.Add(diffTime);
             }
 
             return items;
