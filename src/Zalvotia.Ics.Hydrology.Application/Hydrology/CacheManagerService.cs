@@ -49,14 +49,13 @@ namespace Zalvotia.Ics.Hydrology
         {
             using (_dataFilter.Disable<IMultiTenant>())
             {
-                var client = await _clientCache.GetOrAddAsync(deviceNo, async () =>
+                return await _clientCache.GetOrAddAsync(deviceNo, async () =>
                 {
                     using (_dataFilter.Disable<IMultiTenant>())
                     {
                         return await _clientRepository.GetByDeviceNoAsync(deviceNo);
                     }
                 });
-                return client;
             }
 
         }
@@ -65,11 +64,10 @@ namespace Zalvotia.Ics.Hydrology
         {
             using (_dataFilter.Disable<IMultiTenant>())
             {
-                var client = await _clientCache.GetOrAddAsync(clientId.ToString(), async () =>
+                return await _clientCache.GetOrAddAsync(clientId.ToString(), async () =>
                 {
                     return await _clientRepository.GetAsync(clientId);
                 });
-                return client;
             }
 
         }
@@ -137,11 +135,10 @@ namespace Zalvotia.Ics.Hydrology
 
         public virtual async Task<IUser?> GetUserAsync(Guid userId)
         {
-            var user = await _userCache.GetOrAddAsync(userId.ToString(), async () =>
+            return await _userCache.GetOrAddAsync(userId.ToString(), async () =>
             {
                 return await _identityUserRepository.GetAsync(userId);
             });
-            return user;
         }
 
         public virtual async Task SetUserAsync(Guid userId, IUser input)

@@ -26,10 +26,10 @@ public class HydrologyApplicationAutoMapperProfile : Profile
         // 历史记录
         CreateMap<HydrologyRecord, HydrologyRecordDto>()
             .ForMember(dest => dest.ClientName, options => options.Ignore())
-            .ForMember(dest => dest.WaterLevel, options => options.Ignore()); // 手动计算，忽略自动映射;
+            .ForMember(dest => dest.WaterLevel, options => options.Ignore()); // 手动计算，忽略自动映射
         CreateMap<HydrologyRecord, Zalvotia.Ics.Hydrology.Records.Etos.HydrologyRecordEto>()
             .ForMember(dest => dest.ClientName, options => options.Ignore())
-            .ForMember(dest => dest.WaterLevel, options => options.Ignore()); // 手动计算，忽略自动映射;
+            .ForMember(dest => dest.WaterLevel, options => options.Ignore()); // 手动计算，忽略自动映射
         CreateMap<CreateUpdateHydrologyRecordDto, HydrologyRecord>(MemberList.Source);
 
         //设备
@@ -44,12 +44,12 @@ public class HydrologyApplicationAutoMapperProfile : Profile
         //预警记录
         CreateMap<HydrologyAlertRecord, HydrologyAlertRecordDto>()
             .ForMember(dest => dest.ClientName, options => options.Ignore())
-            .ForMember(dest => dest.MaxWaterLevel, options => options.Ignore()) // 手动计算，忽略自动映射)
+            .ForMember(dest => dest.MaxWaterLevel, options => options.Ignore()) // 手动计算，忽略自动映射
             .ForMember(dest => dest.WaterLevelAlert1, options => options.Ignore());
 
         CreateMap<HydrologyAlertRecord, Zalvotia.Ics.Hydrology.Alerts.Etos.HydrologyAlertRecordEto>()
             .ForMember(dest => dest.ClientName, options => options.Ignore())
-            .ForMember(dest => dest.MaxWaterLevel, options => options.Ignore()) // 手动计算，忽略自动映射)
+            .ForMember(dest => dest.MaxWaterLevel, options => options.Ignore()) // 手动计算，忽略自动映射
             .ForMember(dest => dest.WaterLevelAlert1, options => options.Ignore());
         CreateMap<CreateUpdateHydrologyAlertRecordDto, HydrologyAlertRecord>(MemberList.Source);
     }
